@@ -1,0 +1,11 @@
+namespace GGJ2021
+{
+    public enum Events
+    {
+        OnGameWin,
+        OnGameLose,
+        OnHideStart,
+        OnHideEnd,
+        OnHideEndByForce
+    }
+}
