@@ -78,12 +78,12 @@ namespace GGJ2021
 
         private void OnTriggerEnter(Collider other)
         {
-            // Winning pauses movement and disables enemies but leaves the state unchanged, so
-            // Default input still runs.
+            // Winning pauses movement, freezes the player as losing does and disables enemies.
             if (other.CompareTag("WinItem"))
             {
                 Messenger.Broadcast(Events.OnGameWin);
                 _playerMovementController.pause = true;
+                _playerState = PlayerState.Frozen;
                 var enemies = FindObjectsOfType<EnemyController>();
 
                 foreach (var enemy in enemies)
@@ -155,7 +155,7 @@ namespace GGJ2021
 
             staminaBarUI.color = staminaBarGradient.Evaluate(_currentStamina);
 
-            if (_currentStamina <= 0)
+            if (_playerState == PlayerState.OnWall && _currentStamina <= 0)
             {
                 ForceReleaseFromWall();
             }
