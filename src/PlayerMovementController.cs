@@ -40,9 +40,6 @@ namespace GGJ2021
         {
             moveDirection = new Vector3(_player.GetAxisRaw("Horizontal"), 0, _player.GetAxisRaw("Vertical"));
 
-            var input = moveDirection;
-            input.Normalize();
-
             // Input is turned into camera space, then flattened to the ground plane so a tilted
             // camera cannot push the player up or down.
             moveDirection = _cameraT.TransformDirection(moveDirection);
